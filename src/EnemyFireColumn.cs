@@ -29,6 +29,7 @@ public class EnemyFireColumn : Creature {
 		}
 		base.Awake();
 		animator = transform.GetComponentInChildren<Animator>();
+		_musicContoller = MusicController.instance;
 		_choppable = GetComponent<InteractableDestructable>();
 		if (_choppable) {
 			_choppable.maxHealth = (int)maxHealth;

@@ -25,6 +25,7 @@ public class EnemyFlameRock : Creature {
 	protected override void Awake() {
 		base.Awake();
 		animator = transform.GetComponentInChildren<Animator>();
+		_musicContoller = MusicController.instance;
 		_choppable = GetComponent<InteractableDestructable>();
 		// Keeps the destructable's health in step with the creature's maximum health.
 		_choppable.maxHealth = (int)maxHealth;

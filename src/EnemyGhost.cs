@@ -62,7 +62,7 @@ public class EnemyGhost : EnemyMoving
 	{
 		// The sight radius is widened only when a modifier is set, which makes the ghost harder to
 		// shake off once it has seen the hero.
-		if(sightedMod != 1f)((sightTrigger.collider as SphereCollider).radius = _sightRadius * sightedMod);
+		if(sightedMod != 1f)(sightTrigger.collider as SphereCollider).radius = _sightRadius * sightedMod;
 		if(MusicController.instance)MusicController.instance.QueueMusic(MusicQueue.Combat);
 		animator.SetBool("PlayerSighted", true);
 			

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Audio played by animation events.
+/// </summary>
+public class AnimatorAudio : MonoBehaviour {
+	public AudioSource audioSource;
+}

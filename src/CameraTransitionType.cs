@@ -1,0 +1,4 @@
+public enum CameraTransitionType {
+	None,
+	Decelerating
+}

@@ -1,0 +1,21 @@
+public enum CreatureAction {
+	None,
+	Patroling,
+	Guarding,
+	Transforming,
+	Frozen,
+	Chasing,
+	Appearing,
+	Hiding,
+	Hit,
+	Wandering,
+	Fleeing,
+	Dying,
+	Dead,
+	Attack1,
+	Attack2,
+	Attack3,
+	Special1,
+	Special2,
+	Special3
+}

@@ -1,0 +1,4 @@
+public enum CreatureAttitude {
+	Hostile,
+	Frightened
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Contact damage: the player entering hits the player through the enemy it belongs to.
+/// </summary>
+public class DamagePlayerTrigger : PlayerTrigger {
+	protected override void OnTriggerEnter(Collider other) {
+		base.OnTriggerEnter(other);
+		if (playerIsPresent) {
+			GetComponentInParent<Enemy>().HitPlayer();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+public enum DamageSource {
+	Unknown,
+	Generic,
+	FlameRock,
+	InkDestroy,
+	Sword,
+	Rat
+}

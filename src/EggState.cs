@@ -1,0 +1,5 @@
+public enum EggState {
+	None,
+	Eatting,
+	Rotting
+}

@@ -1,0 +1,4 @@
+public enum MusicQueue {
+	None,
+	Combat
+}
