@@ -22,8 +22,7 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		public bool isPlaying { get; private set; } = true;
-		public void Stop() => isPlaying = false;
+		public void Stop() { }
 	}
 
 	public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }

@@ -11,8 +11,6 @@ namespace UnityEngine {
 		/// <summary>Scaled length of the current Engine.Step.</summary>
 		public static float deltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		/// <summary>Scaled time since the last Engine.Clear.</summary>
-		public static float time { get; internal set; }
 	}
 
 	/// <summary>Stand-in only: runs frames of the scene for tests and hosts.</summary>
@@ -31,7 +29,6 @@ namespace UnityEngine {
 		public static void Step(float deltaTime) {
 			_frame++;
 			Time.deltaTime = deltaTime * Time.timeScale;
-			Time.time += Time.deltaTime;
 			foreach (MonoBehaviour b in Behaviours())
 				if (!b.awoken && Object.Alive(b) && b.gameObject.activeInHierarchy) { b.awoken = true; Send(b, "Awake"); }
 			foreach (MonoBehaviour b in Behaviours())
@@ -54,7 +51,7 @@ namespace UnityEngine {
 			foreach (GameObject g in scene) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; }
 			foreach (Object o in _pending) o.destroyed = true;
 			scene.Clear(); _pending.Clear(); _routines.Clear(); _pairs.Clear();
-			Time.timeScale = 1f; Time.deltaTime = 0f; Time.time = 0f;
+			Time.timeScale = 1f; Time.deltaTime = 0f;
 		}
 
 		static List<MonoBehaviour> Behaviours() => scene.SelectMany(g => g.comps).OfType<MonoBehaviour>().ToList();
