@@ -6,7 +6,7 @@ using UnityEngine;
 public class DamagePlayerTrigger : PlayerTrigger {
 	protected override void OnTriggerEnter(Collider other) {
 		base.OnTriggerEnter(other);
-		if (playerIsPresent) {
+		if (playerIsPresent && other == Player.instance.collider) {
 			GetComponentInParent<Enemy>().HitPlayer();
 		}
 	}

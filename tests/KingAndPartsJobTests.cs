@@ -49,8 +49,12 @@ public class KingAndPartsJobTests {
 		Assert.InRange(turtle.transform.position.x, 0f, 3f);
 		Assert.True(player.health < 100f);
 		Assert.False(bite.gameObject.activeSelf);
-		Level.Run(1.1f);
-		Assert.True(bite.gameObject.activeSelf);
+		// The bite turns on with the player inside: one hit, from the player's collider alone.
+		Assert.True(Level.RunUntil(() => bite.gameObject.activeSelf, 1.1f));
+		player.transform.position = turtle.transform.position;
+		float health = player.health;
+		Engine.Step(1f / 60f);
+		Assert.Equal(health - turtle.damage, player.health);
 		Assert.True(turtle.Hurt(5f, DamageSource.Sword));
 		Assert.Equal(5f, turtle.health);
 	}
@@ -87,6 +91,8 @@ public class KingAndPartsJobTests {
 		king.gameObject.AddComponent<AudioSource>();
 		king.gameObject.AddComponent<FlashColor>();
 		Renderer body = king.gameObject.AddComponent<Renderer>();
+		Renderer crownRenderer = Level.Add<Renderer>("Crown", king.transform.position, king);
+		Color crown = crownRenderer.material.color = new Color(1f, 0.8f, 0f, 1f);
 		GoblinKingArmController arms = Arms(king.transform.position, king);
 		king.hitSequences = new GoblinKingSequence[2];
 		for (int i = 0; i < 2; i++) {
@@ -123,6 +129,12 @@ public class KingAndPartsJobTests {
 		// A sword hit flashes the king; 1.5 s later an arm breaks the next nest.
 		king.SwordHit();
 		Assert.Equal(EpicColors.DamageRed, body.material.color);
+		// A second hit during a red blink; the colours still go back to the renderers' own.
+		Level.Run(0.25f);
+		king.SwordHit();
+		Level.Run(0.6f);
+		Assert.Equal(crown, crownRenderer.material.color);
+		Assert.Equal(new Color(1f, 1f, 1f, 1f), body.material.color);
 		Level.Run(1.6f);
 		Assert.True(nest.broken);
 		Assert.Equal(1, king.nestsHit);
