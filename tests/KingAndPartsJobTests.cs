@@ -89,10 +89,10 @@ public class KingAndPartsJobTests {
 		Player player = Level.Build();
 		GoblinKing king = Level.Add<GoblinKing>("King", new Vector3(0f, 0f, 20f));
 		king.gameObject.AddComponent<AudioSource>();
-		king.gameObject.AddComponent<FlashColor>();
 		Renderer body = king.gameObject.AddComponent<Renderer>();
 		Renderer crownRenderer = Level.Add<Renderer>("Crown", king.transform.position, king);
 		Color crown = crownRenderer.material.color = new Color(1f, 0.8f, 0f, 1f);
+		king.gameObject.AddComponent<FlashColor>();
 		GoblinKingArmController arms = Arms(king.transform.position, king);
 		king.hitSequences = new GoblinKingSequence[2];
 		for (int i = 0; i < 2; i++) {
