@@ -43,7 +43,9 @@ public class EnemyFireColumn : Creature {
 	public void Explode() {
 		animator.SetTrigger("Die");
 		Die();
-		_choppable.enabled = false;
+		if (_choppable) {
+			_choppable.enabled = false;
+		}
 		flames.SetActive(false);
 	}
 

@@ -162,6 +162,8 @@ public class EnemyFrog : Enemy {
 				_inAttackArc = _facingAngle < 67.5f || _facingAngle > 112.5f;
 			}
 			
+		}else{
+			_inAttackArc = false;
 		}
 		
 		if(_isAttacking){

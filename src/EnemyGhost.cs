@@ -134,9 +134,9 @@ public class EnemyGhost : EnemyMoving
 	
 	public override void UpdateAttack ()
 	{
-		// The lunge moves the ghost only during the window that ends lungeTime after damage turns
-		// on, counted on a timer that runs down.
-		if(_attackTimer > 0 && _attackTimer <= attackDuration - damageOnTime + lungeTime)
+		// The lunge moves the ghost only from the moment damage turns on until lungeTime after,
+		// counted on a timer that runs down.
+		if(_attackTimer > attackDuration - damageOnTime - lungeTime && _attackTimer <= attackDuration - damageOnTime)
 		{
 			transform.position += new Vector3(_lungeVector.x,0,_lungeVector.z) * Time.deltaTime;
 		}

@@ -26,6 +26,7 @@ public class EnemyPitRat2 : Enemy {
 	private bool _attackSpawned;
 	private float _fistSlamRange;
 	private bool _roared;
+	private Coroutine _chasingShake;
 
 	protected override void Start () {
 		// The hit animation threshold is set before base.Start, because base setup may read it;
@@ -195,8 +196,11 @@ public class EnemyPitRat2 : Enemy {
 			break;
 		case CreatureAction.Chasing:
 			// Each entry into Chasing starts a coroutine that shakes the camera every second and
-			// stops once the action changes.
-			StartCoroutine(ChasingCameraShake());
+			// stops once the action changes; a new entry stops the one before.
+			if(_chasingShake != null) {
+				StopCoroutine(_chasingShake);
+			}
+			_chasingShake = StartCoroutine(ChasingCameraShake());
 			break;
 		case CreatureAction.Appearing:
 			if(moodController) {

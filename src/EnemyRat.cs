@@ -66,8 +66,8 @@ public class EnemyRat : EnemyMoving
 	{
 		if (damageSource == DamageSource.InkDestroy && extraVulnerableToTrees)
 		{
-			// Dividing makes InkDestroy damage smaller: a hit of 0.2 becomes 0.05.
-			amount /= 4.0f;
+			// Trees hit this rat four times as hard: a hit of 0.05 becomes 0.2.
+			amount *= 4.0f;
 		}
 
 		if (base.Hurt(amount, damageSource, knockBack))

@@ -204,7 +204,7 @@ public class GoblinKingArm : MonoBehaviour
 					// The lock is released only by Reset.
 					handLock.locked = true;
 
-					_controller.anim.SetTrigger("StuckRight");
+					_controller.anim.SetTrigger(_isLeft ? "StuckLeft" : "StuckRight");
 				}
 				else
 				{
@@ -270,6 +270,7 @@ public class GoblinKingArm : MonoBehaviour
 			_clawPoint = _endPoint - new Vector3(_clawDist, 0f, 0f);
 
 		hitting = true;
+		_isPoundWhoosh = false;
 		currentState = GoblinKingArmState.MovingUp;
 		_idleTimer = 0f;
 		_moveProgress = 0f;

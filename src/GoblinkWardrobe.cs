@@ -88,7 +88,6 @@ public class GoblinkWardrobe : MonoBehaviour
 
 	public void ToggleVNeck ()
 	{
-		// activeInHierarchy is used, so a hidden parent makes this turn the V-neck on.
-		vNeck.SetActive(!vNeck.activeInHierarchy);
+		vNeck.SetActive(!vNeck.activeSelf);
 	}
 }

@@ -47,7 +47,7 @@ public class HUDFPS : MonoBehaviour
 		_timeleft -= Time.deltaTime;
 		// Collects time-scaled instant frame rates, so a paused game reports 0 and slow motion
 		// reports lower.
-		_accum += Time.timeScale / Time.deltaTime;
+		_accum += Time.deltaTime > 0f ? Time.timeScale / Time.deltaTime : 0f;
 		++_frames;
  
 		// Interval ended - update GUI text and start new interval

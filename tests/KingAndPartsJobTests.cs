@@ -182,6 +182,7 @@ public class KingAndPartsJobTests {
 		Assert.True(Level.RunUntil(() => right.currentState == GoblinKingArmState.Stuck, 1f));
 		Assert.True(right.openHandSprite.activeSelf);
 		Near(new Vector3(15f, 0f, 10f), right.hand.transform.position);
+		Assert.True(arms.anim.GetBool("StuckRight"));
 		Level.Run(2.9f);
 		Assert.Equal(GoblinKingArmState.Stuck, right.currentState);
 		// Then it returns three times faster than a normal return (1/3 s).
@@ -195,6 +196,12 @@ public class KingAndPartsJobTests {
 		arms.ResetArms();
 		Assert.True(Level.RunUntil(() => left.currentState == GoblinKingArmState.None, 0.15f));
 		Near(new Vector3(-6f, 0f, 20f), left.hand.transform.position);
+
+		// The left arm claws outward too and plays the left stuck animation.
+		arms.Hit(1f, true, new Vector3(-5f, 0f, 10f));
+		Assert.True(Level.RunUntil(() => left.currentState == GoblinKingArmState.Stuck, 1f));
+		Near(new Vector3(-15f, 0f, 10f), left.hand.transform.position);
+		Assert.True(arms.anim.GetBool("StuckLeft"));
 	}
 
 	static Transform Slot(GoblinkWardrobe w, int count) {
@@ -276,6 +283,13 @@ public class KingAndPartsJobTests {
 		Engine.Step(0.25f);
 		Engine.Step(0.25f);
 		Assert.Equal("4.00 FPS - 6.00 Average", text.text);
+		// A paused frame (time scale 0) counts as 0 FPS, not NaN.
+		Time.timeScale = 0f;
+		Engine.Step(0.25f);
+		Time.timeScale = 1f;
+		Engine.Step(0.25f);
+		Engine.Step(0.25f);
+		Assert.Equal("2.67 FPS - 4.89 Average", text.text);
 		// The FPS setting is off, so the text is hidden.
 		Assert.False(text.enabled);
 

@@ -37,8 +37,10 @@ public class MovingEnemyJobTests {
 		Assert.True(Level.RunUntil(() => g.animator.GetBool("Attacking"), 1f));
 		Assert.True(g.transform.position.x < 9f);
 		float x = g.transform.position.x;
-		Level.Run(0.6f);
-		Assert.True(x - g.transform.position.x > 12f);
+		Level.Run(0.45f);
+		Assert.Equal(x, g.transform.position.x); // no lunge before damage turns on at 0.5 s
+		Level.Run(0.5f);
+		Assert.InRange(x - g.transform.position.x, 14.5f, 17.5f); // 80 u/s for the 0.2 s after
 		// The player leaves and stands still: it hides once anger and idle time run out.
 		p.transform.position = V(-100f, 0f);
 		Assert.True(Level.RunUntil(() => g.currentAction == CreatureAction.Hiding, 3f));

@@ -71,7 +71,7 @@ public class RatDragonSnakeJobTests {
 	}
 
 	[Fact]
-	public void RatLungesOnceWandersHomeTakesQuarterInkDamageAndPublishesKill() {
+	public void RatLungesOnceWandersHomeTakesFourfoldInkDamageAndPublishesKill() {
 		Player p = Level.Build();
 		EnemyRat rat = Level.Enemy<EnemyRat>(new Vector3(20f, 0f, 0f));
 		rat.aegisTime = 0f;
@@ -93,7 +93,7 @@ public class RatDragonSnakeJobTests {
 		Level.Run(1.5f);
 		Assert.Equal(20f, rat.transform.position.x, 0);
 		rat.Hurt(2f, DamageSource.InkDestroy);
-		Assert.Equal(9.5f, rat.health);
+		Assert.Equal(2f, rat.health);
 		p.transform.position = rat.transform.position + new Vector3(-3f, 0f, 0f);
 		Level.Run(0.05f);
 		Assert.Equal("Exclamation", rat.transform.GetChild(2).name);

@@ -18,6 +18,8 @@ namespace UnityEngine {
 			Engine.Resume(c);
 			return c;
 		}
+
+		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.Stop(routine); }
 	}
 
 	/// <summary>A running coroutine; stops when its object is destroyed or inactive.</summary>

@@ -98,7 +98,7 @@ namespace UnityEngine {
 			if (c.routine.Current is WaitForSeconds w) c.wait = w.seconds;
 			if (!_routines.Contains(c)) _routines.Add(c);
 		}
-		static void Stop(Coroutine c) { c.done = true; _routines.Remove(c); }
+		internal static void Stop(Coroutine c) { c.done = true; _routines.Remove(c); }
 
 		/// <summary>
 		/// Overlaps of enabled colliders on active objects: spheres as spheres, everything else as its bounds. Objects waiting
