@@ -115,12 +115,12 @@ public class EnemyBossFrog : Enemy {
 						if (_hopCycleCounter > _hopWarmUp) {
 							// Normalized hop progress from 0 to 1 after the warm-up, e.g. counter
 							// 0.33 gives (0.33-0.0833)/0.5 = 0.5, the top of the arc.
-							float num = (_hopCycleCounter - _hopWarmUp) / (_hopPursueTime - _hopWarmUp);
-							Vector3 v = Vector3.Lerp(_hopStart, _hopEnd, num);
+							float hopProgress = (_hopCycleCounter - _hopWarmUp) / (_hopPursueTime - _hopWarmUp);
+							Vector3 hopPosition = Vector3.Lerp(_hopStart, _hopEnd, hopProgress);
 							// Half a sine wave adds an arc up to 5 units high, returning to ground
 							// height at both ends.
-							v.y += Mathf.Sin(num * 3.14159274f) * 5f;
-							transform.position = v;
+							hopPosition.y += Mathf.Sin(hopProgress * Mathf.PI) * 5f;
+							transform.position = hopPosition;
 						}
 					} else {
 						// Snaps back to ground height, because the last frame of the arc may stop
@@ -170,15 +170,15 @@ public class EnemyBossFrog : Enemy {
 						_leapCounter += Time.deltaTime;
 						// The rise to _leapMid takes 44% of _leapTime, e.g. 1.1 s of 2.5 s; the
 						// fall to _originalPosition takes the rest.
-						float num2 = _leapTime * 0.44f;
-						if (_leapCounter < num2) {
-							transform.position = Vector3.Lerp(_leapStart, _leapMid, _leapCounter / num2);
+						float riseTime = _leapTime * 0.44f;
+						if (_leapCounter < riseTime) {
+							transform.position = Vector3.Lerp(_leapStart, _leapMid, _leapCounter / riseTime);
 						} else {
 							if (!_fallSoundPlayed) {
 								_fallSoundPlayed = true;
 								_audioSource.PlayOneShot(fallSound);
 							}
-							transform.position = Vector3.Lerp(_leapMid, _originalPosition, (_leapCounter - num2) / (_leapTime - num2));
+							transform.position = Vector3.Lerp(_leapMid, _originalPosition, (_leapCounter - riseTime) / (_leapTime - riseTime));
 							if (_leapCounter > _leapTime - 0.4f && !_landing) {
 								_landing = true;
 								collider.enabled = true;
@@ -186,9 +186,9 @@ public class EnemyBossFrog : Enemy {
 							}
 						}
 						if (_leapCounter > _leapTime) {
-							Vector3 position2 = transform.position;
-							position2.y = _originalPosition.y;
-							transform.position = position2;
+							Vector3 landedPosition = transform.position;
+							landedPosition.y = _originalPosition.y;
+							transform.position = landedPosition;
 							_leaping = false;
 							_landing = false;
 						}
@@ -241,11 +241,11 @@ public class EnemyBossFrog : Enemy {
 					_lickCounter += Time.deltaTime;
 					// The tongue goes out in the first half of _lickTime and comes back in the
 					// second half.
-					float num3 = _lickTime / 2f;
-					if (_lickCounter < num3) {
-						tongueTip.transform.position = Vector3.Lerp(_lickStart, _lickTarget, _lickCounter / num3);
+					float halfLickTime = _lickTime / 2f;
+					if (_lickCounter < halfLickTime) {
+						tongueTip.transform.position = Vector3.Lerp(_lickStart, _lickTarget, _lickCounter / halfLickTime);
 					} else {
-						tongueTip.transform.position = Vector3.Lerp(_lickTarget, _lickStart, (_lickCounter - num3) / num3);
+						tongueTip.transform.position = Vector3.Lerp(_lickTarget, _lickStart, (_lickCounter - halfLickTime) / halfLickTime);
 						if ((tongueTip.transform.position - _lickStart).sqrMagnitude < 1f) {
 							tongueAnchor.enabled = false;
 							tongueTip.enabled = false;
@@ -272,15 +272,15 @@ public class EnemyBossFrog : Enemy {
 	}
 
 	public void SetFacing() {
-		float num;
+		float xToTarget;
 		// Faces the pole while stuck, otherwise faces the player, by flipping the sign of the x
 		// scale.
 		if (currentAction == CreatureAction.Special3) {
-			num = weatherPole.transform.position.x - transform.position.x;
+			xToTarget = weatherPole.transform.position.x - transform.position.x;
 		} else {
-			num = Player.instance.transform.position.x - transform.position.x;
+			xToTarget = Player.instance.transform.position.x - transform.position.x;
 		}
-		if ((num > 0f && transform.localScale.x < 0f) || (num < 0f && transform.localScale.x > 0f)) {
+		if ((xToTarget > 0f && transform.localScale.x < 0f) || (xToTarget < 0f && transform.localScale.x > 0f)) {
 			Vector3 localScale = transform.localScale;
 			localScale.x = -localScale.x;
 			transform.localScale = localScale;
@@ -402,18 +402,18 @@ public class EnemyBossFrog : Enemy {
 		Vector3 position = shadow.transform.position;
 		position.y = _shadowY;
 		shadow.transform.position = position;
-		float num = Mathf.Abs(transform.position.y - shadow.transform.position.y);
+		float height = Mathf.Abs(transform.position.y - shadow.transform.position.y);
 		// Shadow alpha rises with height above the base distance and is capped at 0.125, e.g. 0.5
 		// units higher gives 0.125.
-		float num2 = Mathf.Clamp((num - _shadowBaseDist) / 4f, 0f, 0.125f);
-		if (num2 != _lastDistDelta) {
-			shadow.material.color = new Color(0f, 0f, 0f, num2);
+		float alpha = Mathf.Clamp((height - _shadowBaseDist) / 4f, 0f, 0.125f);
+		if (alpha != _lastDistDelta) {
+			shadow.material.color = new Color(0f, 0f, 0f, alpha);
 		}
 		// Shadow scale shrinks by the change in height over 20 units, reaching 0 at 20 units off
 		// the base distance.
-		float num3 = Mathf.Clamp(1f - Mathf.Abs(num - _shadowBaseDist) / 20f, 0f, 1f);
-		shadow.transform.localScale = _shadowScale * num3;
-		_lastDistDelta = num2;
+		float scale = Mathf.Clamp(1f - Mathf.Abs(height - _shadowBaseDist) / 20f, 0f, 1f);
+		shadow.transform.localScale = _shadowScale * scale;
+		_lastDistDelta = alpha;
 	}
 
 	public bool IsDisabled() {
@@ -450,7 +450,6 @@ public class EnemyBossFrog : Enemy {
 	private IEnumerator WaitEnableDamageTrigger() {
 		yield return new WaitForSeconds(1.334f);
 		_damageOnCollideTrigger.collider.enabled = true;
-		yield break;
 	}
 
 	public override void DeathComplete() {

@@ -85,7 +85,7 @@ public class EnemyFlameRock : Creature {
 					}
 					// Angle in degrees from the player to the rock in the x-z plane, adjusted by
 					// 180 degrees when the sprite is flipped.
-					facingAngle = Mathf.Atan2(transform.position.z - Player.instance.transform.position.z, transform.position.x - Player.instance.transform.position.x) * 57.29578f;
+					facingAngle = Mathf.Atan2(transform.position.z - Player.instance.transform.position.z, transform.position.x - Player.instance.transform.position.x) * Mathf.Rad2Deg;
 					if (transform.localScale.x > 0f) {
 						if (Player.instance.transform.position.z < transform.position.z) {
 							facingAngle -= 180f;
@@ -106,10 +106,10 @@ public class EnemyFlameRock : Creature {
 						}
 					}
 					animator.SetFloat("Direction", facingAngle);
-					float num = facingAngle * 0.017453292f;
+					float facingRadians = facingAngle * Mathf.Deg2Rad;
 					// Places the attack trigger attackDistance away along the facing angle,
 					// shifted 1 unit in z.
-					attackTrigger.transform.localPosition = new Vector3(Mathf.Cos(num) * attackDistance, 0f, -Mathf.Sin(num) * attackDistance + _zOffset);
+					attackTrigger.transform.localPosition = new Vector3(Mathf.Cos(facingRadians) * attackDistance, 0f, -Mathf.Sin(facingRadians) * attackDistance + _zOffset);
 					if (attackTrigger.playerIsPresent) {
 						Player.instance.Hurt(damage, DamageSource.FlameRock);
 					}

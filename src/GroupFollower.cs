@@ -7,21 +7,21 @@ public class GroupFollower : MonoBehaviour
 	void Update ()
 	{
 		Vector3 pos = Vector3.zero;
-		float num = 0f;
+		float count = 0f;
 		for(int i = 0; i < follow.Length; i++)
 		{
 			// Destroyed or missing entries are skipped; with none left the position stays where it
 			// was.
 			if(follow[i])
 			{
-				num += 1f;
+				count += 1f;
 				pos += follow[i].transform.position;
 			}
 		}
 
-		if(num > 0f)
+		if(count > 0f)
 		{
-			pos /= num;
+			pos /= count;
 			transform.position = pos;
 		}
 	}
