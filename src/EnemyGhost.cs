@@ -187,7 +187,7 @@ public class EnemyGhost : EnemyMoving
 		}
 		if(_iceCube)
 		{
-			_iceCube.transform.localPosition = (Vector3)iceCubeOffset;
+			_iceCube.transform.localPosition = iceCubeOffset;
 			_iceCube.transform.localScale = iceCubeScale;
 		}
 		

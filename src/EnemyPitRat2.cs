@@ -211,7 +211,7 @@ public class EnemyPitRat2 : Enemy {
 		}
 	}
 
-	private System.Collections.IEnumerator ChasingCameraShake() {
+	private IEnumerator ChasingCameraShake() {
 		while(currentAction == CreatureAction.Chasing) {
 			MainCamera.instance.Shake(0.25f, 0.25f);
 			yield return new WaitForSeconds(1.0f);

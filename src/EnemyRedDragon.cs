@@ -171,7 +171,6 @@ public class EnemyRedDragon : EnemyMoving
 		}
 		
 		Destroy(gameObject);
-		yield break;
 	}
 
 	public override void PlayerJustSighted()

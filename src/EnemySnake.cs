@@ -78,7 +78,7 @@ public class EnemySnake : Creature
 		_swayZPositionUp = transform.position.z + _swayRadius;
 		_swayZpositionDown = transform.position.z - _swayRadius;
 
-		Messenger.instance.Subscribe ("egg", new System.Action<Message> (OnEggMessage));
+		Messenger.instance.Subscribe ("egg", OnEggMessage);
 
         checkLiquids = true;
 	}
@@ -489,7 +489,7 @@ public class EnemySnake : Creature
 	{
 		if (Messenger.instance)
 		{
-			Messenger.instance.Unsubscribe ("egg", new System.Action<Message> (OnEggMessage));
+			Messenger.instance.Unsubscribe ("egg", OnEggMessage);
 		}
 	}
 }
