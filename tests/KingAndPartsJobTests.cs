@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 15-21: the turtle, the vat rat's elevator, the goblin king and his arms, the wardrobe,
-// the group follower and the FPS display.
+// The turtle, the vat rat's elevator, the goblin king and his arms, the wardrobe, the group
+// follower and the FPS display.
 public class KingAndPartsJobTests {
 	static void Near(Vector3 expected, Vector3 actual) {
 		Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
